@@ -1,0 +1,76 @@
+using System;
+using System.Windows.Forms;
+using System.Net.Sockets;
+using System.Text;
+using can_pipe;
+
+using kw_protocol;
+
+namespace TEST_KW_KIP6
+{
+	public partial class Form1 : System.Windows.Forms.Form
+	{
+		private void Write_IDcard_button_Click(object sender, System.EventArgs e)
+		{
+			can_frame_id fr_id=new can_frame_id();
+			fr_id.PGN=0xEF00;
+			fr_id.priority=6;
+			fr_id.DA=0xF0;
+			fr_id.SA=0x33;
+
+			// первый кадр для входа в режим сервиса 
+			prop_psw psw=new prop_psw();
+
+			can_frame fr=new can_frame();
+			fr.id=fr_id.ID;
+			fr.data=psw.data;
+			can_pipe.send_frame(fr);
+            String tmpView;
+            tmpView=view_can_farame(fr, "Send");
+            tmpView += psw.DataToString();
+            listBox1.Items.Add(tmpView);
+            listBox1.SelectedIndex = listBox1.Items.Count - 1;
+
+			// теперь записываем ID карты
+			for (int ind=0; ind<5; ind++)
+			{
+                // Relies on the five card parts having consecutive enum values starting at
+                // UserAKZL.
+                prop_write_id_card id_card_prop = new prop_write_id_card((ENUM_ID_CARD_PART)((int)ENUM_ID_CARD_PART.UserAKZL + ind));
+
+                // Needs at least 35 characters in the text box; a shorter text makes Substring
+                // throw partway, after the service frame and earlier parts were already sent.
+                // Characters beyond 35 are never sent.
+                String symbs = IDcard_textBox.Text.Substring(ind * 7, 7);
+                // Encoding.ASCII turns non-ASCII characters into '?'.
+                id_card_prop.payload = Encoding.ASCII.GetBytes(symbs);
+
+				fr=new can_frame();
+				fr.id=fr_id.ID;
+				fr.data=id_card_prop.data;
+				can_pipe.send_frame(fr);
+                tmpView=view_can_farame(fr, "Send");
+                tmpView += id_card_prop.DataToString();
+                listBox1.Items.Add(tmpView);
+                listBox1.SelectedIndex = listBox1.Items.Count - 1;
+            }
+        }
+
+    	#region Dispose
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+		#endregion
+	}
+}
