@@ -41,19 +41,32 @@ namespace TEST_KW_KIP6.Tests
 
         public object call(string method, params object[] args)
         {
+            return invoke(form, typeof(Form1).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance), args);
+        }
+
+        // raises a control's or timer's event as a click or a tick does, through what the window wired
+        public void raise(string control, string on_event)
+        {
+            object target = get<object>(control);
+            invoke(target, target.GetType().GetMethod(on_event, BindingFlags.NonPublic | BindingFlags.Instance,
+                                                      null, new[] { typeof(EventArgs) }, null), EventArgs.Empty);
+        }
+
+        public void click(string control)
+        {
+            raise(control, "OnClick");
+        }
+
+        private static object invoke(object target, MethodInfo method, params object[] args)
+        {
             try
             {
-                return typeof(Form1).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+                return method.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
                 throw e.InnerException;
             }
-        }
-
-        public void click(string control)
-        {
-            call(control + "_Click", null, EventArgs.Empty);
         }
 
         public void set(string control, string text)
@@ -88,7 +101,7 @@ namespace TEST_KW_KIP6.Tests
             for (int i = 0; i < 100 && log.Count == count; i++)
             {
                 Thread.Sleep(10);
-                call("timer1_Tick", null, EventArgs.Empty);
+                raise("timer1", "OnTick");
             }
         }
 

@@ -195,13 +195,13 @@ namespace TEST_KW_KIP6.Tests
             {
                 b.get<CheckBox>("AutoMode_checkBox").Checked = true;
                 Assert.True(b.get<Timer>("Sec_0_5_timer").Enabled && b.get<Timer>("Sec_5_timer").Enabled);
-                b.call("Sec_0_5_timer_Tick", null, EventArgs.Empty);
+                b.raise("Sec_0_5_timer", "OnTick");
                 foreach (string pgn in new[] { "FF00", "FF01", "FF02", "FF03", "FF11", "FF12", "FF1E", "FF1F",
                                                "FF21", "FF22", "FF2E", "FF2F", "FF31", "FF32", "FF33", "FF34" })
                 {
                     b.receive("PGN=" + pgn + " " + MODULE);
                 }
-                b.call("Sec_5_timer_Tick", null, EventArgs.Empty);
+                b.raise("Sec_5_timer", "OnTick");
                 b.receive("PGN=FF35 " + MODULE);
                 b.receive("PGN=FF36 " + MODULE);
                 b.get<CheckBox>("AutoMode_checkBox").Checked = false;
