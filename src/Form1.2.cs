@@ -595,7 +595,7 @@ namespace TEST_KW_KIP6
             }
             else
             {
-                this.can_pipe.connect();
+                this.can_pipe.disconnect();
                 timer1.Enabled = false;
                 button2.Text = "Соединить";
                 flag_connect = 0;

@@ -23,8 +23,15 @@ namespace can_pipe
         // (re)binds the bench's own port, closing an earlier socket
         public void connect()
         {
-            if (socket != null) socket.Close();
+            disconnect();
             socket = new UdpClient(new IPEndPoint(IPAddress.Loopback, port("CAN_PIPE_PORT", 15100)));
+        }
+
+        // closes the bench's own port; send_frame still sends, from a socket of its own
+        public void disconnect()
+        {
+            if (socket != null) socket.Close();
+            socket = null;
         }
 
         public void send_frame(can_frame frame)

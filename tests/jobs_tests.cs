@@ -1,5 +1,8 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
 using kw_protocol;
@@ -36,6 +39,16 @@ namespace TEST_KW_KIP6.Tests
                 b.click("button2");
                 Assert.Equal("Соединить", b.get<Button>("button2").Text);
                 Assert.False(b.get<Timer>("timer1").Enabled);
+                // the bench's own port is closed, so a socket that shares no port can take it
+                using (UdpClient other = new UdpClient(AddressFamily.InterNetwork) { ExclusiveAddressUse = true })
+                {
+                    other.Client.Bind(new IPEndPoint(IPAddress.Loopback, int.Parse(Environment.GetEnvironmentVariable("CAN_PIPE_PORT"))));
+                }
+
+                b.click("button2");
+                b.send(0x18FEE680, 120, 15, 10, 12, 56, 41, F, F);
+                b.poll();
+                Assert.Contains("Receive  PGN=FEE6", b.last_log);
             }
         }
 
