@@ -12,6 +12,13 @@ namespace TEST_KW_KIP6
 	{
 		private void Write_IDcard_button_Click(object sender, System.EventArgs e)
 		{
+            // The card ID takes 35 characters; a shorter one is refused before anything is sent,
+            // so the card is never left half written.
+            if (IDcard_textBox.Text.Length < 35)
+            {
+                MessageBox.Show("Write ID card. Не все поля заполнены корректно. Проверьте правильность заполнения и повторите попытку. ");
+                return;
+            }
 			can_frame_id fr_id=new can_frame_id();
 			fr_id.PGN=0xEF00;
 			fr_id.priority=6;
@@ -38,9 +45,7 @@ namespace TEST_KW_KIP6
                 // UserAKZL.
                 prop_write_id_card id_card_prop = new prop_write_id_card((ENUM_ID_CARD_PART)((int)ENUM_ID_CARD_PART.UserAKZL + ind));
 
-                // Needs at least 35 characters in the text box; a shorter text makes Substring
-                // throw partway, after the service frame and earlier parts were already sent.
-                // Characters beyond 35 are never sent.
+                // The length was checked above. Characters beyond 35 are never sent.
                 String symbs = IDcard_textBox.Text.Substring(ind * 7, 7);
                 // Encoding.ASCII turns non-ASCII characters into '?'.
                 id_card_prop.payload = Encoding.ASCII.GetBytes(symbs);

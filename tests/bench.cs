@@ -57,6 +57,26 @@ namespace TEST_KW_KIP6.Tests
             raise(control, "OnClick");
         }
 
+        // clicks a control whose handler may show a message box, and closes the box; true if one showed
+        public bool click_past_message(string control)
+        {
+            bool shown = false;
+            using (System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                closer.Tick += (sender, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(open => open != form).ToArray())
+                    {
+                        box.Close();
+                        shown = true;
+                    }
+                };
+                closer.Start();
+                click(control);
+            }
+            return shown;
+        }
+
         private static object invoke(object target, MethodInfo method, params object[] args)
         {
             try

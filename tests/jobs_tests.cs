@@ -383,6 +383,11 @@ namespace TEST_KW_KIP6.Tests
         {
             using (bench b = new bench())
             {
+                // a short ID is refused before the service frame goes out
+                b.set("IDcard_textBox", "ABCDEFGHIJ");
+                Assert.True(b.click_past_message("Write_IDcard_button"));
+                Assert.True(b.nothing_sent());
+
                 string card = "ABCDEFGHIJKLMNOPQRSTUVWXYZ012345678";
                 b.set("IDcard_textBox", card);
                 b.click("Write_IDcard_button");
