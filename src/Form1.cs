@@ -454,6 +454,9 @@ namespace TEST_KW_KIP6
                 // The Modbus address must parse as a byte. Text that is empty, not numeric, or
                 // outside 0..255 throws and is reported by the catch below.
                 frame_data.mb_adr = Convert.ToByte(MBadr_textBox.Text);
+                // An unselected combo (-1) would cast silently to an invalid baud code, so it is
+                // turned into an exception for the catch below.
+                if (MBbaud_comboBox.SelectedIndex == -1) throw new Exception();
                 // The combo position is cast straight to the baud enum: index 0 becomes value 0,
                 // index 1 becomes value 1. The combo items must therefore stay in the same order
                 // as the enum values.

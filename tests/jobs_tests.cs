@@ -325,6 +325,10 @@ namespace TEST_KW_KIP6.Tests
                 b.select("MBbaud_comboBox", 4);
                 b.click("WriteMB_button");
                 Assert.Equal(new byte[] { 0x72, 17, 4, F, F, F, F, F }, b.receive(TOOL));
+
+                b.select("MBbaud_comboBox", -1);
+                Assert.True(b.click_past_message("WriteMB_button"));
+                Assert.True(b.nothing_sent());
             }
         }
 
