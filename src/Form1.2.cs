@@ -427,7 +427,9 @@ namespace TEST_KW_KIP6
                         // add the request a second time.
                         continue;
                     }
-                    else if (id.PGN == (uint)ENUM_PGN_CODES.PGN_KVARK_EB00_transport_protocol_Data_transfer)
+                    // A data transfer before any connection-management frame has no assembly to
+                    // join and is only logged.
+                    else if (id.PGN == (uint)ENUM_PGN_CODES.PGN_KVARK_EB00_transport_protocol_Data_transfer && m_assembl != null)
                     {
                         sys_tp_dt data_transfer = new sys_tp_dt(data);
                         Textlog += data_transfer.DataToString();

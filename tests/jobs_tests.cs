@@ -413,6 +413,11 @@ namespace TEST_KW_KIP6.Tests
                 b.click("Read_ID_card_button");
                 Assert.Equal(new byte[] { 0x60, 0xFF, 0 }, b.receive("PGN=EA00 P=6 DA=F0 SA=33"));
 
+                // a transfer heard from its middle has nothing to join, and is only logged
+                b.send(0x1CEBFFF0, 3, 1, 2, 3, 4, 5, 6, 7);
+                b.poll();
+                Assert.Contains("Receive  PGN=EB00", b.last_log);
+
                 // a transfer cut short is dropped when the next one starts
                 b.send(0x1CECFFF0, 32, 35, 0, 5, F, 0x60, 0xFF, 0);
                 b.send(0x1CEBFFF0, 1, 1, 2, 3, 4, 5, 6, 7);
