@@ -480,23 +480,24 @@ namespace TEST_KW_KIP6
                             Textlog += op_mode.DataToString();
 
                             // Only setpoints that have a field on this form are reflected. Writes
-                            // to any other setpoint are logged but change nothing.
+                            // to any other setpoint are logged but change nothing. Values are shown
+                            // in the invariant culture, as develope_setpoints_read parses them.
                             switch (op_mode.setpoint_name)
                             {
                                 case ENUM_SETPOINT_NAME.OUT_V_SETPOINT:
-                                    Setpoint_01h_textBox.Text = op_mode.setpoint_value.ToString(); break;
+                                    Setpoint_01h_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.OUT_FREQUENCY_SETPOINT:
-                                    Setpoint_0Ch_textBox.Text = op_mode.setpoint_value.ToString(); break;
+                                    Setpoint_0Ch_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.BYPASS_MODE_SHORT_CIRCUT_SETPOINT:
-                                    Setpoint_16h_textBox.Text = op_mode.setpoint_value.ToString(); break;
+                                    Setpoint_16h_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.IN_V_HI_LEVEL_SETPOINT:
-                                    Setpoint_29h_textBox.Text = op_mode.setpoint_value.ToString(); break;
+                                    Setpoint_29h_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.IN_V_LOW_LEVEL_SETPOINT:
-                                    Setpoint_2Ah_textBox.Text = op_mode.setpoint_value.ToString(); break;
+                                    Setpoint_2Ah_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.IN_FREQUENCY_MAX_SETPOINT:
-                                    Setpoint_2Eh_textBox.Text = op_mode.setpoint_value.ToString(); break;
+                                    Setpoint_2Eh_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.IN_FREQUENCY_MIN_SETPOINT:
-                                    Setpoint_2Fh_textBox.Text = op_mode.setpoint_value.ToString(); break;
+                                    Setpoint_2Fh_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.OPERATING_MODE_AFTER_EMERGENCY_SETPOINT:
                                     // The value is used directly as the combo index. ComboBox
                                     // throws ArgumentOutOfRangeException for an index at or above

@@ -264,6 +264,9 @@ namespace TEST_KW_KIP6.Tests
         [Fact]
         public void follows_the_mode_switch_and_setpoint_writes()
         {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            // a PC with a Russian locale still shows the value as develope_setpoints_read parses it
+            CultureInfo.CurrentCulture = new CultureInfo("ru-RU");
             using (bench b = new bench())
             {
                 b.send(FROM_BOARD_TO_MODULE, 0x01, 3, F, F, F, F, F, F);
@@ -276,6 +279,7 @@ namespace TEST_KW_KIP6.Tests
                 b.poll();
                 Assert.Equal(2, b.get<ComboBox>("Setpoint_3Ah_comboBox").SelectedIndex);
             }
+            CultureInfo.CurrentCulture = culture;
         }
 
         [Fact]
