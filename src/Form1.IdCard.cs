@@ -33,7 +33,7 @@ namespace TEST_KW_KIP6
 			fr.data=psw.data;
 			can_pipe.send_frame(fr);
             String tmpView;
-            tmpView=view_can_farame(fr, "Send");
+            tmpView=view_can_frame(fr, "Send");
             tmpView += psw.DataToString();
             listBox1.Items.Add(tmpView);
             listBox1.SelectedIndex = listBox1.Items.Count - 1;
@@ -54,7 +54,7 @@ namespace TEST_KW_KIP6
 				fr.id=fr_id.ID;
 				fr.data=id_card_prop.data;
 				can_pipe.send_frame(fr);
-                tmpView=view_can_farame(fr, "Send");
+                tmpView=view_can_frame(fr, "Send");
                 tmpView += id_card_prop.DataToString();
                 listBox1.Items.Add(tmpView);
                 listBox1.SelectedIndex = listBox1.Items.Count - 1;

@@ -362,7 +362,7 @@ namespace TEST_KW_KIP6
             for (int i = 0; i < m_fragmentation.frames.Length; i++)
             {
                 this.can_pipe.send_frame(m_fragmentation.frames[i]);
-                string Textlog = view_can_farame(m_fragmentation.frames[i], "Send");
+                string Textlog = view_can_frame(m_fragmentation.frames[i], "Send");
 
                 listBox1.Items.Add(Textlog);
                 listBox1.SelectedIndex = listBox1.Items.Count - 1;
@@ -394,7 +394,7 @@ namespace TEST_KW_KIP6
             {
                 for (int i = 0; i < frames.Length; ++i)
                 {
-                    string Textlog = view_can_farame(frames[i], "Receive");
+                    string Textlog = view_can_frame(frames[i], "Receive");
                     can_frame_id id = new can_frame_id(frames[i].id);
                     byte[] data = frames[i].data;
 
@@ -692,7 +692,7 @@ namespace TEST_KW_KIP6
             frame.data = request.data;
 
             this.can_pipe.send_frame(frame);
-            string Textlog = view_can_farame(frame, "Send");
+            string Textlog = view_can_frame(frame, "Send");
 
             // The decoded request is appended so the log shows which PGN was asked for.
             Textlog += request.DataToString();

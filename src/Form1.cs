@@ -359,7 +359,7 @@ namespace TEST_KW_KIP6
         /// "0A FF ". An empty payload leaves nothing after the label. frame.data must not be null,
         /// because its Length is read.
         /// </summary>
-        private string view_can_farame(can_pipe.can_frame frame, string prefix)
+        private string view_can_frame(can_pipe.can_frame frame, string prefix)
         {
             DateTime dt = DateTime.Now;
             // The format "HH:mm:ss.fff" gives a 24-hour time with milliseconds, for example
@@ -376,10 +376,10 @@ namespace TEST_KW_KIP6
             return (ret_string);
         }
         /// <summary>
-        /// Asks the board to send the settings group named by requeted_pgn, then logs the outgoing
+        /// Asks the board to send the settings group named by requested_pgn, then logs the outgoing
         /// frame together with its decoded payload.
         /// </summary>
-        private void Send_Request(kw_protocol.ENUM_PGN_CODES requeted_pgn)
+        private void Send_Request(kw_protocol.ENUM_PGN_CODES requested_pgn)
         {
             const byte protocol_priority = 6;
             // Requests are addressed to GLOBAL and sent from the BKIP6 address at priority 6, the
@@ -398,13 +398,13 @@ namespace TEST_KW_KIP6
             kw_protocol.sys_request can_frame_data = new kw_protocol.sys_request();
             // The enum value is widened to uint for the request payload, so any PGN code can be
             // requested through this one method.
-            can_frame_data.pgn = (uint)requeted_pgn;
+            can_frame_data.pgn = (uint)requested_pgn;
 
             can_pipe.can_frame frame = new can_frame();
             frame.id = can_frame_id.ID;
             frame.data = can_frame_data.data;
             this.can_pipe.send_frame(frame);
-            String s = view_can_farame(frame, "Send");
+            String s = view_can_frame(frame, "Send");
             s += can_frame_data.DataToString();
             listBox1.Items.Add(s);
             // Selecting the last item scrolls the log to the entry just added. This happens after
@@ -433,7 +433,7 @@ namespace TEST_KW_KIP6
             frame.id = can_frame_id.ID;
             frame.data = frame_data;
             this.can_pipe.send_frame(frame);
-            String s = view_can_farame(frame, "Send");
+            String s = view_can_frame(frame, "Send");
             s += description_data_frame;
             listBox1.Items.Add(s);
             listBox1.SelectedIndex = listBox1.Items.Count - 1;
@@ -650,7 +650,7 @@ namespace TEST_KW_KIP6
         /// assigned here. The PGN chosen by the caller tells the board which quantity the payload
         /// holds.
         /// </summary>
-        private void power_module_send_broadcast_frame(kw_protocol.ENUM_PGN_CODES pgn, byte[] frame_data, string str_descreiption_frame_data)
+        private void power_module_send_broadcast_frame(kw_protocol.ENUM_PGN_CODES pgn, byte[] frame_data, string str_description_frame_data)
         {
             kw_protocol.can_frame_id can_frame_id = new kw_protocol.can_frame_id();
             can_frame_id.PGN = (ushort)pgn;
@@ -660,8 +660,8 @@ namespace TEST_KW_KIP6
             frame.id = can_frame_id.ID;
             frame.data = frame_data;
             this.can_pipe.send_frame(frame);
-            String s = view_can_farame(frame, "Send");
-            s += str_descreiption_frame_data;
+            String s = view_can_frame(frame, "Send");
+            s += str_description_frame_data;
             listBox1.Items.Add(s);
             listBox1.SelectedIndex = listBox1.Items.Count - 1;
         }
