@@ -189,7 +189,6 @@ namespace TEST_KW_KIP6
         /// </summary>
         private void send_FF00()
         {
-            System.Globalization.CultureInfo invariantCulture = System.Globalization.CultureInfo.InvariantCulture;
             prop_fault_status data = new prop_fault_status();
 
             // Index 0 is the "no alarm" entry and leaves every fault bit cleared. Index n sets
@@ -472,7 +471,7 @@ namespace TEST_KW_KIP6
                             prop_switch_to_mode op_mode = new prop_switch_to_mode(data);
                             Textlog += op_mode.DataToString();
 
-                            WORKING_MMODE_textBox.Text = ((int)op_mode.mode).ToString();
+                            WORKING_MMODE_textBox.Text = op_mode.mode.ToString();
                         }
                         else if (data[0] == 0x02)
                         {
@@ -594,7 +593,7 @@ namespace TEST_KW_KIP6
                 flag_connect = 1;
 
                 // Frames returned here are dropped, not logged.
-                can_pipe.can_frame[] frames = this.can_pipe.recv_frames();
+                this.can_pipe.recv_frames();
             }
             else
             {

@@ -391,9 +391,9 @@ namespace TEST_KW_KIP6
             // The frame's own PGN is always REQUEST_CODE. The PGN actually wanted travels in the
             // payload via sys_request.
             can_frame_id.PGN = (ushort)kw_protocol.ENUM_PGN_CODES.REQUEST_CODE;
-            can_frame_id.priority = (byte)(protocol_priority);
-            can_frame_id.DA = (byte)(dest_address);
-            can_frame_id.SA = (byte)(protocol_source_address);
+            can_frame_id.priority = protocol_priority;
+            can_frame_id.DA = dest_address;
+            can_frame_id.SA = protocol_source_address;
 
             kw_protocol.sys_request can_frame_data = new kw_protocol.sys_request();
             // The enum value is widened to uint for the request payload, so any PGN code can be
@@ -425,9 +425,9 @@ namespace TEST_KW_KIP6
             // dry-contact, IP or clock write apart only by the payload the caller builds. The
             // payload is sent as given, in a single frame.
             can_frame_id.PGN = (ushort)kw_protocol.ENUM_PGN_CODES.FRAG_BIG_FRAME_CODE;
-            can_frame_id.priority = (byte)(protocol_priority);
-            can_frame_id.DA = (byte)(dest_address);
-            can_frame_id.SA = (byte)(protocol_source_address);
+            can_frame_id.priority = protocol_priority;
+            can_frame_id.DA = dest_address;
+            can_frame_id.SA = protocol_source_address;
 
             can_pipe.can_frame frame = new can_frame();
             frame.id = can_frame_id.ID;
@@ -577,7 +577,6 @@ namespace TEST_KW_KIP6
         }
         private void WriteIP_button_Click(object sender, EventArgs e)
         {
-            var provider = CultureInfo.InvariantCulture;
             // The constructor argument decides which network setting the frame writes. The IP,
             // mask and gateway handlers differ only in this value and in the text box they read.
             kw_protocol.prop_kip6_write_ip_setting frame_data = new kw_protocol.prop_kip6_write_ip_setting(kw_protocol.ENUM_IP_SETTING.IP_VALUE);
@@ -595,7 +594,6 @@ namespace TEST_KW_KIP6
 
         private void WriteMask_button_Click(object sender, EventArgs e)
         {
-            var provider = CultureInfo.InvariantCulture;
             kw_protocol.prop_kip6_write_ip_setting frame_data = new kw_protocol.prop_kip6_write_ip_setting(kw_protocol.ENUM_IP_SETTING.IP_NET_MASK);
             try
             {
@@ -611,7 +609,6 @@ namespace TEST_KW_KIP6
 
         private void WriteGate_button_Click(object sender, EventArgs e)
         {
-            var provider = CultureInfo.InvariantCulture;
             kw_protocol.prop_kip6_write_ip_setting frame_data = new kw_protocol.prop_kip6_write_ip_setting(kw_protocol.ENUM_IP_SETTING.IP_GATE);
             try
             {
@@ -702,7 +699,6 @@ namespace TEST_KW_KIP6
             var provider = CultureInfo.InvariantCulture;
             kw_protocol.prop_in_frequency in_frequency = new kw_protocol.prop_in_frequency();
             in_frequency.freq_phase_a = Convert.ToSingle(F_IN_textBox.Text, provider);
-            kw_protocol.can_frame_id can_frame_id = new kw_protocol.can_frame_id();
 
             // The frequency is parsed with the invariant culture like the other broadcasts, so
             // "50.0" is accepted and "50,0" is not.
