@@ -20,10 +20,10 @@ namespace TEST_KW_KIP6
                 return;
             }
 			can_frame_id fr_id=new can_frame_id();
-			fr_id.PGN=0xEF00;
-			fr_id.priority=6;
-			fr_id.DA=0xF0;
-			fr_id.SA=0x33;
+			fr_id.PGN=(UInt16)ENUM_PGN_CODES.PGN_KVARK_EF00_proprietary_B;
+			fr_id.priority=(byte)ENUM_PRIORITY.REGULAR_MSG;
+			fr_id.DA=(byte)ENUM_ADDR.ADDR_KVARK_240;
+			fr_id.SA=(byte)ENUM_DEVICE_ADDRESS.BKIP6;
 
 			// первый кадр для входа в режим сервиса 
 			prop_psw psw=new prop_psw();

@@ -354,7 +354,7 @@ namespace TEST_KW_KIP6
 
             // The block is split into several frames by sys_fragmentation_data. The result is kept
             // in m_fragmentation until the next request replaces it.
-            m_fragmentation = new sys_fragmentation_data((UInt32)ENUM_PGN_CODES.PGN_KVARK_FF40_read_setpoints, 200, setpoints.data);
+            m_fragmentation = new sys_fragmentation_data((UInt32)ENUM_PGN_CODES.PGN_KVARK_FF40_read_setpoints, (byte)ENUM_DEVICE_ADDRESS.PM_SC0, setpoints.data);
 
             // Fragments go out back to back, in array order, and each one is logged right after it
             // is sent.
@@ -509,7 +509,7 @@ namespace TEST_KW_KIP6
                             }
                         }
                     }
-                    else if (id.PGN == 0xFF70)
+                    else if (id.PGN == (uint)ENUM_PGN_CODES.REQ_DT_SETTINGS)
                     {
                         prop_kip6_ip_mask data_msg = new prop_kip6_ip_mask(data);
                         // The address and the mask arrive in one frame and are both shown from it.
@@ -517,14 +517,14 @@ namespace TEST_KW_KIP6
                         NetMask_textBox.Text = build_ip_string(data_msg.ip_mask);
                         Textlog += data_msg.DataToString();
                     }
-                    else if (id.PGN == 0xFF71)
+                    else if (id.PGN == (uint)ENUM_PGN_CODES.REQ_IP_SETTINGS)
                     {
                         prop_kip6_gate_type data_msg = new prop_kip6_gate_type(data);
                         Gate_textBox.Text = build_ip_string(data_msg.ip_gate);
                         IPtype_checkBox.Checked = data_msg.ip_type;
                         Textlog += data_msg.DataToString();
                     }
-                    else if (id.PGN == 0xFF72)
+                    else if (id.PGN == (uint)ENUM_PGN_CODES.REQ_MODBUS_SETTINGS)
                     {
                         prop_kip6_mb_settings data_msg = new prop_kip6_mb_settings(data);
                         MBadr_textBox.Text = data_msg.mb_adr.ToString();
@@ -533,7 +533,7 @@ namespace TEST_KW_KIP6
                         MBbaud_comboBox.SelectedIndex = (int)data_msg.mb_baud;
                         Textlog += data_msg.DataToString();
                     }
-                    else if (id.PGN == 0xFF73)
+                    else if (id.PGN == (uint)ENUM_PGN_CODES.REQ_DRY_SETTINGS)
                     {
                         prop_kip6_dry_settings data_msg = new prop_kip6_dry_settings(data);
                         // Wire values are 1-based and combo indexes 0-based: value 1 selects the
@@ -679,9 +679,9 @@ namespace TEST_KW_KIP6
             // The request PGN is set in the identifier and the requested PGN in the payload, so a
             // receiver knows which data to return.
             TestId.PGN = (UInt16)ENUM_PGN_CODES.PGN_EA00_REQUEST;
-            TestId.priority = 6;
+            TestId.priority = (byte)ENUM_PRIORITY.REGULAR_MSG;
             TestId.DA = (Byte)ENUM_ADDR.ADDR_KVARK_240;
-            TestId.SA = 0x33;
+            TestId.SA = (byte)ENUM_DEVICE_ADDRESS.BKIP6;
 
             sys_request request = new sys_request();
             request.pgn = (UInt32)ENUM_PGN_CODES.PGN_KVARK_FF60_read_card;

@@ -381,7 +381,7 @@ namespace TEST_KW_KIP6
         /// </summary>
         private void Send_Request(kw_protocol.ENUM_PGN_CODES requested_pgn)
         {
-            const byte protocol_priority = 6;
+            const byte protocol_priority = (byte)kw_protocol.ENUM_PRIORITY.REGULAR_MSG;
             // Requests are addressed to GLOBAL and sent from the BKIP6 address at priority 6, the
             // same header values used for write commands.
             const byte dest_address = (byte)kw_protocol.ENUM_DEVICE_ADDRESS.GLOBAL;
@@ -417,7 +417,7 @@ namespace TEST_KW_KIP6
         /// </summary>
         private void Send_Spc_Cmd(byte[] frame_data, string description_data_frame)
         {
-            const byte protocol_priority = 6;
+            const byte protocol_priority = (byte)kw_protocol.ENUM_PRIORITY.REGULAR_MSG;
             const byte dest_address = (byte)kw_protocol.ENUM_DEVICE_ADDRESS.GLOBAL;
             const byte protocol_source_address = (byte)kw_protocol.ENUM_DEVICE_ADDRESS.BKIP6;
             kw_protocol.can_frame_id can_frame_id = new kw_protocol.can_frame_id();

@@ -32,7 +32,7 @@ namespace kw_protocol
             else
             {
                 PGN = (UInt16)(pf << 8 | ps);
-                DA = 0xFF;
+                DA = (byte)ENUM_DEVICE_ADDRESS.GLOBAL;
             }
         }
 
