@@ -388,9 +388,9 @@ namespace TEST_KW_KIP6
             const byte protocol_source_address = (byte)kw_protocol.ENUM_DEVICE_ADDRESS.BKIP6;
 
             kw_protocol.can_frame_id can_frame_id = new kw_protocol.can_frame_id();
-            // The frame's own PGN is always REQUEST_CODE. The PGN actually wanted travels in the
+            // The frame's own PGN is always PGN_EA00_REQUEST. The PGN actually wanted travels in the
             // payload via sys_request.
-            can_frame_id.PGN = (ushort)kw_protocol.ENUM_PGN_CODES.REQUEST_CODE;
+            can_frame_id.PGN = (ushort)kw_protocol.ENUM_PGN_CODES.PGN_EA00_REQUEST;
             can_frame_id.priority = protocol_priority;
             can_frame_id.DA = dest_address;
             can_frame_id.SA = protocol_source_address;
@@ -424,7 +424,7 @@ namespace TEST_KW_KIP6
             // Every write command goes out under the same PGN. The board can tell a Modbus,
             // dry-contact, IP or clock write apart only by the payload the caller builds. The
             // payload is sent as given, in a single frame.
-            can_frame_id.PGN = (ushort)kw_protocol.ENUM_PGN_CODES.FRAG_BIG_FRAME_CODE;
+            can_frame_id.PGN = (ushort)kw_protocol.ENUM_PGN_CODES.PGN_KVARK_EF00_proprietary_B;
             can_frame_id.priority = protocol_priority;
             can_frame_id.DA = dest_address;
             can_frame_id.SA = protocol_source_address;

@@ -5,11 +5,9 @@ namespace kw_protocol
     public enum ENUM_PGN_CODES
     {
         PGN_EA00_REQUEST = 0xEA00,
-        REQUEST_CODE = PGN_EA00_REQUEST,
         PGN_KVARK_EB00_transport_protocol_Data_transfer = 0xEB00,
         PGN_KVARK_EC00_transport_protocol_connection_management = 0xEC00,
         PGN_KVARK_EF00_proprietary_B = 0xEF00,
-        FRAG_BIG_FRAME_CODE = PGN_KVARK_EF00_proprietary_B,
         PGN_KVARK_FF00_fault_status = 0xFF00,
         IN_VOLTAGE_CODE = 0xFF01,
         IN_CURRENT_CODE = 0xFF02,
