@@ -475,35 +475,35 @@ namespace TEST_KW_KIP6
                         }
                         else if (data[0] == 0x02)
                         {
-                            prop_write_setpoint op_mode = new prop_write_setpoint(data);
-                            Textlog += op_mode.DataToString();
+                            prop_write_setpoint setpoint_write = new prop_write_setpoint(data);
+                            Textlog += setpoint_write.DataToString();
 
                             // Only setpoints that have a field on this form are reflected. Writes
                             // to any other setpoint are logged but change nothing. Values are shown
                             // in the invariant culture, as develope_setpoints_read parses them.
-                            switch (op_mode.setpoint_name)
+                            switch (setpoint_write.setpoint_name)
                             {
                                 case ENUM_SETPOINT_NAME.OUT_V_SETPOINT:
-                                    Setpoint_01h_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
+                                    Setpoint_01h_textBox.Text = setpoint_write.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.OUT_FREQUENCY_SETPOINT:
-                                    Setpoint_0Ch_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
+                                    Setpoint_0Ch_textBox.Text = setpoint_write.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.BYPASS_MODE_SHORT_CIRCUT_SETPOINT:
-                                    Setpoint_16h_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
+                                    Setpoint_16h_textBox.Text = setpoint_write.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.IN_V_HI_LEVEL_SETPOINT:
-                                    Setpoint_29h_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
+                                    Setpoint_29h_textBox.Text = setpoint_write.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.IN_V_LOW_LEVEL_SETPOINT:
-                                    Setpoint_2Ah_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
+                                    Setpoint_2Ah_textBox.Text = setpoint_write.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.IN_FREQUENCY_MAX_SETPOINT:
-                                    Setpoint_2Eh_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
+                                    Setpoint_2Eh_textBox.Text = setpoint_write.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.IN_FREQUENCY_MIN_SETPOINT:
-                                    Setpoint_2Fh_textBox.Text = op_mode.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
+                                    Setpoint_2Fh_textBox.Text = setpoint_write.setpoint_value.ToString(System.Globalization.CultureInfo.InvariantCulture); break;
                                 case ENUM_SETPOINT_NAME.OPERATING_MODE_AFTER_EMERGENCY_SETPOINT:
                                     // The value is used directly as the combo index. ComboBox
                                     // throws ArgumentOutOfRangeException for an index at or above
                                     // its item count.
-                                    Setpoint_3Ah_comboBox.SelectedIndex = (int)op_mode.setpoint_value; break;
+                                    Setpoint_3Ah_comboBox.SelectedIndex = (int)setpoint_write.setpoint_value; break;
                                 case ENUM_SETPOINT_NAME.IN_POWER_LINE_SYNCHRONIZATION_SETPOINT:
-                                    Setpoint_3Bh_comboBox.SelectedIndex = (int)op_mode.setpoint_value; break;
+                                    Setpoint_3Bh_comboBox.SelectedIndex = (int)setpoint_write.setpoint_value; break;
 
                                 default: break;
                             }
@@ -674,20 +674,20 @@ namespace TEST_KW_KIP6
         /// </summary>
         private void Read_ID_card_button_Click(object sender, EventArgs e)
         {
-            can_frame_id TestId = new can_frame_id();
+            can_frame_id request_id = new can_frame_id();
 
             // The request PGN is set in the identifier and the requested PGN in the payload, so a
             // receiver knows which data to return.
-            TestId.PGN = (UInt16)ENUM_PGN_CODES.PGN_EA00_REQUEST;
-            TestId.priority = (byte)ENUM_PRIORITY.REGULAR_MSG;
-            TestId.DA = (Byte)ENUM_ADDR.ADDR_KVARK_240;
-            TestId.SA = (byte)ENUM_DEVICE_ADDRESS.BKIP6;
+            request_id.PGN = (UInt16)ENUM_PGN_CODES.PGN_EA00_REQUEST;
+            request_id.priority = (byte)ENUM_PRIORITY.REGULAR_MSG;
+            request_id.DA = (Byte)ENUM_ADDR.ADDR_KVARK_240;
+            request_id.SA = (byte)ENUM_DEVICE_ADDRESS.BKIP6;
 
             sys_request request = new sys_request();
             request.pgn = (UInt32)ENUM_PGN_CODES.PGN_KVARK_FF60_read_card;
             can_pipe.can_frame frame = new can_pipe.can_frame();
 
-            frame.id = TestId.ID;
+            frame.id = request_id.ID;
             frame.data = request.data;
 
             this.can_pipe.send_frame(frame);
